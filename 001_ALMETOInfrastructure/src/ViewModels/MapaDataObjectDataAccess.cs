@@ -1,0 +1,83 @@
+using System;
+using System.Globalization;
+using MVVMHelpers.Behaviors;
+
+namespace ALMETO.Infrastructure.ViewModels
+{
+    /// <summary>
+    /// Reads clipboard CSV written by MapaDataObjectFactory: rows end in '\n', cells are split by
+    /// ';'.
+    /// </summary>
+    public class MapaDataObjectDataAccess : IDataObjectDataAccess
+    {
+        public object GetData(System.Windows.IDataObject dObj, string defaultDataFormat)
+        {
+            var cvsData = (string) dObj.GetData(System.Windows.DataFormats.CommaSeparatedValue);
+
+            if (cvsData == null)
+            {
+                return null;
+            }
+
+            var resultLines = cvsData.Split('\n');
+            var resultColumns = resultLines[0].Split(';');
+
+            // The text always ends with '\n', so the last split element is empty and is excluded.
+            // Example: "1;2\n3;4\n" splits into 3 parts, giving 2 rows and 2 columns.
+            var linhaCount = resultLines.Length - 1;
+            // Column count is taken from the first row; longer later rows are truncated to it.
+            var colunaCount = resultColumns.Length;
+
+            var result = new decimal[linhaCount, colunaCount];
+
+            for (int linha = 0; linha < linhaCount; linha++)
+            {
+                resultColumns = resultLines[linha].Split(';');
+
+                for (int coluna = 0; coluna < colunaCount; coluna++)
+                {
+                    // Invariant culture matches the writer, which formats with InvariantCulture,
+                    // so '.' is the decimal separator whatever the locale.
+                    result[linha, coluna] = decimal.Parse(resultColumns[coluna], CultureInfo.InvariantCulture);
+                }
+            }
+
+            return result;
+        }
+
+        public bool CanGetData(System.Windows.IDataObject dObj, string defaultDataFormat)
+        {
+            var cvsData = (string) dObj.GetData(System.Windows.DataFormats.CommaSeparatedValue);
+
+            if (cvsData == null)
+            {
+                return false;
+            }
+
+            var resultLines = cvsData.Split('\n');
+            var resultColumns = resultLines[0].Split(';');
+
+            var linhaCount = resultLines.Length - 1;
+            var colunaCount = resultColumns.Length;
+
+            decimal value;
+
+            for (int linha = 0; linha < linhaCount; linha++)
+            {
+                resultColumns = resultLines[linha].Split(';');
+
+                for (int coluna = 0; coluna < colunaCount; coluna++)
+                {
+                    // This check parses with the current culture while GetData uses invariant, so
+                    // the two can disagree on the same text.
+                    if (!decimal.TryParse(resultColumns[coluna], out value))
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System.Collections;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using ALMETO.Core;
+using MVVMHelpers.Behaviors;
+using ObjectExtensions;
+using CollectionExtensions;
+
+namespace ALMETO.Infrastructure.ViewModels
+{
+    /// <summary>
+    /// Builds clipboard data from a grid's SelectedCells, row by row, as ';' CSV and as
+    /// tab-separated text.
+    /// </summary>
+    public class MapaDataObjectFactory : IDataObjectFactory
+    {
+        #region ICvsValueProvider interface
+
+        /// <summary>
+        /// Lets a cell or its model supply its own clipboard text instead of the Value property.
+        /// </summary>
+        public interface ICvsValueProvider
+        {
+            string GetCvsValue();
+        }
+
+        #endregion
+
+        #region IDataObjectFactory members
+
+        public IDataObject CreateIDataObject(object copyData, string defaultFormat)
+        {
+            if (!copyData.HasProperty("SelectedCells"))
+            {
+                return null;
+            }
+
+            var selectedCells = copyData.GetPropertyValueOrDefault<IEnumerable>("SelectedCells");
+
+            var textBuilder = string.Empty;
+
+            // Reads the first cell to seed the row, so an empty selection throws here.
+            var row = selectedCells.ElementAt(0).GetPropertyValueOrDefault<RPM>("Linha");
+            RPM currRow = null;
+
+            foreach (var cell in selectedCells)
+            {
+                currRow = cell.GetPropertyValueOrDefault<RPM>("Linha");
+                // Compares row references, not values, so a new line starts only when the cell
+                // belongs to another RPM instance.
+                if ((object) row != currRow)
+                {
+                    row = currRow;
+                    // Replaces the trailing ';' of the finished row with the row break.
+                    textBuilder = textBuilder.Remove(textBuilder.Length - 1);
+                    textBuilder += "\n";
+                }
+
+                textBuilder += GetValueAsString(cell);
+                textBuilder += ";";
+            }
+
+            // Final row also ends in '\n'; the reader relies on this when it drops the last split
+            // element.
+            textBuilder = textBuilder.Remove(textBuilder.Length - 1);
+            textBuilder += "\n";
+
+            // Tab-separated plain text is what spreadsheets expect on paste.
+            var plainTextBuilder = textBuilder.Replace(";", "\t");
+
+            var data = new DataObject();
+
+            data.SetData(DataFormats.CommaSeparatedValue, textBuilder);
+            data.SetData(DataFormats.Text, plainTextBuilder);
+
+            return data;
+        }
+
+        public bool CanCreateIDataObject(object copyData, string defaultFormat)
+        {
+            return copyData.HasProperty("SelectedCells");
+        }
+
+        #endregion
+
+        #region GetValueAsString function
+
+        /// <summary>
+        /// Lookup order: the cell itself, then its ModelObject, then ModelObject.Value formatted
+        /// invariantly.
+        /// </summary>
+        private string GetValueAsString(object item)
+        {
+            var cvsValueProvider = item as ICvsValueProvider;
+
+            if (cvsValueProvider != null)
+            {
+                return cvsValueProvider.GetCvsValue();
+            }
+
+            var i = item.GetPropertyValueOrDefault<object>("ModelObject");
+
+            cvsValueProvider = i as ICvsValueProvider;
+
+            if (cvsValueProvider != null)
+            {
+                return cvsValueProvider.GetCvsValue();
+            }
+
+            return i.GetPropertyValueOrDefault<System.IConvertible>("Value").ToString(CultureInfo.InvariantCulture);
+        }
+
+        #endregion
+    }
+}
