@@ -137,6 +137,14 @@ namespace Almeto.Wpf.Graph
         }
 
         /// <summary>
+        /// The gear at that instant.
+        /// </summary>
+        public override object GetRawValue(double instante)
+        {
+            return this.GetValor(instante);
+        }
+
+        /// <summary>
         /// The enumerator follows the samples of the engine speed channel and looks up road speed
         /// at each sample's instant. The wheel diameter is copied now, while the ratio table is the
         /// live collection.

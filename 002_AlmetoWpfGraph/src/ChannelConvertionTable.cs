@@ -22,17 +22,18 @@ namespace Almeto.Wpf.Graph
             if (Count == 2)
                 return Interpolator.Linear(this[0].Tensao, this[0].Valor, this[1].Tensao, this[1].Valor, tensao);
 
-            // With three or more rows, the nearest row picks the segment. The first and last rows
-            // extrapolate from their end segments.
+            // With three or more rows, the row at or below the input picks the segment. The first
+            // and last rows extrapolate from their end segments.
             var index = this.IndexOfNearestElement(tensao, n => n.Tensao);
+            if (index > 0 && tensao < this[index].Tensao)
+                index--;
 
             if (index == 0)
                 return Interpolator.Linear(this[0].Tensao, this[0].Valor, this[1].Tensao, this[1].Valor, tensao);
             if (index == Count - 1)
                 return Interpolator.Linear(this[Count - 2].Tensao, this[Count - 2].Valor, this[Count - 1].Tensao, this[Count - 1].Valor, tensao);
 
-            // Interpolates between the nearest row and the one after it, even when the input lies
-            // below that row's voltage.
+            // Interpolates between that row and the one after it.
             return Interpolator.Linear(this[index].Tensao, this[index].Valor, this[index + 1].Tensao, this[index + 1].Valor, tensao);
         }
     }

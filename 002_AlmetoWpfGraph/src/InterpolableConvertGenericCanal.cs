@@ -56,6 +56,12 @@ namespace Almeto.Wpf.Graph
             // step, truncated. A step of zero or less is treated as 1. Starting at 0 with a step
             // of 0.5, instante 1.2 gives index 2.
             int index = FixedStep == null? this.Data.IndexOfNearestElement(instante,n=>n.Instante): (int)Math.Truncate(((instante-this.Data[0].Instante) / (FixedStep > 0 ? FixedStep.Value : 1)));
+
+            // The nearest sample may lie after the instant; the one before it starts the pair.
+            if (index > 0 && index < this.Data.Count && instante < this.Data[index].Instante)
+            {
+                index--;
+            }
             
             
             // Instants before the first sample or after the last sample clamp to the end values.

@@ -47,6 +47,12 @@ namespace Almeto.Wpf.Graph
                         Data.IndexOfNearestElement(instante, n => n.Instante) :
                         (int)Math.Truncate((instante - Data[0].Instante) / (FixedStep > 0 ? (double)FixedStep : 1));
 
+            // The nearest sample may lie after the instant; the one before it starts the pair.
+            if (index > 0 && index < Data.Count && instante < Data[index].Instante)
+            {
+                index--;
+            }
+
             if (index < 0)
             {
                 return Data[0].Valor;
@@ -83,7 +89,7 @@ namespace Almeto.Wpf.Graph
 
             // The interpolated double is converted back to T, so integral channels lose the
             // fraction.
-            return (T)valorInterpolado.ToType(typeof(T), CultureInfo.CurrentCulture);
+            return (T)((IConvertible)valorInterpolado).ToType(typeof(T), CultureInfo.CurrentCulture);
         }
 
         #endregion

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using Estruturas;
 using Almeto.Mvvm;
 using CollectionExtensions;
+using Microsoft.Practices.Prism.Commands;
 
 namespace Almeto.Wpf.Graph
 {

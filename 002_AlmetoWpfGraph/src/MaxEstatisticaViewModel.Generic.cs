@@ -64,10 +64,11 @@ namespace Almeto.Wpf.Graph
 
         protected override decimal CalculateGeneric()
         {
-            // An empty channel yields decimal.MaxValue, not an exception.
+            // An empty channel yields decimal.MinValue, not an exception, so the first added
+            // reading raises it.
             if (!Canal.OfType<IGenericSensorData<T>>().Any())
             {
-                return decimal.MaxValue;
+                return decimal.MinValue;
             }
             return Canal.OfType<IGenericSensorData<T>>().Max(n => n.Valor.ToDecimal(CultureInfo.CurrentCulture));
         }

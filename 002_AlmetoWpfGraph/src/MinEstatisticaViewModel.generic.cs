@@ -62,8 +62,8 @@ namespace Almeto.Wpf.Graph
         {
             if (Canal.OfType<IGenericSensorData<T>>().Any() == false)
             {
-                // An empty channel yields decimal.MinValue.
-                return decimal.MinValue;
+                // An empty channel yields decimal.MaxValue, so the first added reading lowers it.
+                return decimal.MaxValue;
             }
 
             return Canal.OfType<IGenericSensorData<T>>()

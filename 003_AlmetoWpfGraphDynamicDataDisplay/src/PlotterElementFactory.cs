@@ -28,7 +28,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
     static PlotterElementFactory()
     {
       // The base thickness comes from SeriesThickness, and the triggers below raise it by 1 for
-      // PontoMedio and by 2 for LinhaSelecao; for example 2.0 becomes 3.0 or 4.0.
+      // Medium and by 2 for High; for example 2.0 becomes 3.0 or 4.0.
       DefaultLineGraphStyle = new Style(typeof (LineGraph));
 
       DefaultLineGraphStyle.Setters.Add(new Setter(LineGraphStyleManager.AttachedStrokeThicknessProperty,
@@ -36,7 +36,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
       DataTrigger pontoMedioTrigger = new DataTrigger
                                {
                                  Binding = new Binding("Highlight"),
-                                 Value = HighlightLevel.PontoMedio
+                                 Value = HighlightLevel.Medium
                                };
       pontoMedioTrigger.Setters.Add(new Setter(LineGraphStyleManager.AttachedStrokeThicknessProperty,
                                                new Binding("SeriesThickness")
@@ -49,7 +49,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
       DataTrigger linhaSelecaoTrigger = new DataTrigger
                                           {
                                             Binding = new Binding("Highlight"),
-                                            Value = HighlightLevel.LinhaSelecao
+                                            Value = HighlightLevel.High
                                           };
       linhaSelecaoTrigger.Setters.Add(new Setter(LineGraphStyleManager.AttachedStrokeThicknessProperty,
                                                  new Binding("SeriesThickness")
@@ -184,7 +184,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
       LightLineGraph result = new LightLineGraph {DataContext = canal};
       result.Description = new PenDescription(canal.CanalModel.Nome);
       result.SetBinding(PointsGraphBase.DataSourceProperty, "DataSource");
-      result.SetBinding(UIElement.VisibilityProperty, new Binding("IsVisible") {Converter = BooleanToVisibilityConverter});
+      result.SetBinding(UIElement.VisibilityProperty, new Binding("IsVisibleInGraph") {Converter = BooleanToVisibilityConverter});
       result.SetBinding(LineGraphStyleManager.AttachedStrokeProperty, new Binding("SeriesColor") { Converter = ColorToSolidColorBrushConverter });
       // The Style is assigned after the stroke binding, which the triggers do not touch; thickness
       // is left to the Style so the highlight triggers can override it.

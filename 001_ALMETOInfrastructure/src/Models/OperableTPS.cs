@@ -45,6 +45,22 @@ namespace ALMETO.Infrastructure.Models
       }
     }
 
+    public decimal MediumStep
+    {
+      get
+      {
+        return 1M;
+      }
+    }
+
+    public decimal HighStep
+    {
+      get
+      {
+        return 10M;
+      }
+    }
+
     public decimal Maximo
     {
       get

@@ -68,9 +68,7 @@ namespace ALMETO.Infrastructure.ViewModels
 
                 for (int coluna = 0; coluna < colunaCount; coluna++)
                 {
-                    // This check parses with the current culture while GetData uses invariant, so
-                    // the two can disagree on the same text.
-                    if (!decimal.TryParse(resultColumns[coluna], out value))
+                    if (!decimal.TryParse(resultColumns[coluna], NumberStyles.Number, CultureInfo.InvariantCulture, out value))
                     {
                         return false;
                     }

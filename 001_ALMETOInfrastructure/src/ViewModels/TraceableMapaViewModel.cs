@@ -1,3 +1,4 @@
+using System;
 using ALMETO.Core;
 using MathHelpers;
 using Microsoft.Practices.Prism.Commands;
@@ -8,9 +9,9 @@ using CollectionExtensions;
 namespace ALMETO.Infrastructure.ViewModels
 {
   public abstract class TraceableMapaViewModel<TData, TCarga, TLinha, TTraceData> : OperableMapaViewModel<TData, TCarga, TLinha>, ISelectableTraceViewModel<TTraceData>
-    where TData : ModelBase, IOperable, new()
-    where TCarga : ModelBase, IOperable, new()
-    where TLinha : ModelBase, IOperable, new()
+    where TData : ModelBase, IOperable, IEquatable<TData>, new()
+    where TCarga : ModelBase, IOperable, IEquatable<TCarga>, new()
+    where TLinha : ModelBase, IOperable, IEquatable<TLinha>, new()
   {
     private MapaItemViewModel<TData, TCarga, TLinha> _item00, _item01, _item10, _item11;
 
@@ -57,8 +58,13 @@ namespace ALMETO.Infrastructure.ViewModels
       // Only visible rows and columns take part, so hidden cells never get usage. The result is
       // used as the lower neighbour, with the next index as the upper one.
       var menorIdxLinha = linhasVisiveis.IndexOfNearestElement(linhaValor, n => GetValorFromLinha(n.Linha.ModelObject));
+      // The nearest row may lie above the reading; the one below it is then the lower neighbour.
+      if (menorIdxLinha > 0 && linhaValor < GetValorFromLinha(linhasVisiveis[menorIdxLinha].Linha.ModelObject))
+        menorIdxLinha--;
       var maiorIdxLinha = menorIdxLinha + 1;
       var menorIdxColuna = colunasVisiveis.ToList().IndexOfNearestElement(cargaValor, n => GetValorFromCarga(n.ModelObject));
+      if (menorIdxColuna > 0 && cargaValor < GetValorFromCarga(colunasVisiveis[menorIdxColuna].ModelObject))
+        menorIdxColuna--;
       var maiorIdxColuna = menorIdxColuna + 1;
 
       var menorLinha = linhasVisiveis[menorIdxLinha];

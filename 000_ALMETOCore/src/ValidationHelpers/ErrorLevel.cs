@@ -1,0 +1,9 @@
+namespace ValidationHelpers
+{
+    /// <summary>How serious a validation error is.</summary>
+    public enum ErrorLevel
+    {
+        Warning,
+        Error
+    }
+}

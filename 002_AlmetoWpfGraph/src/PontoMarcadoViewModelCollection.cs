@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+namespace Almeto.Wpf.Graph
+{
+    /// <summary>
+    /// The marked points a graph shows.
+    /// </summary>
+    public class PontoMarcadoViewModelCollection : ObservableCollection<PontoMarcado>
+    {
+    }
+}
