@@ -51,13 +51,15 @@ namespace ALMETO.Tests
         }
 
         [Fact]
-        public void TempoInjecaoWithoutRotationIsTime()
+        public void TempoInjecaoWithoutRotationIsTimeAndAtZeroRpmIsLeftAsItIs()
         {
             var tempo = new OperableTempoInjecao(10m) { ViewMode = TempoInjecaoViewModeOptions.Window };
             tempo.Value = 12m;
             Assert.Equal(12m, tempo.Tempo);
-            Assert.Equal(0m, tempo.GetWindowRelativeTo(0));
-            tempo.SetTempoFromPorcentageRelativeTo(50m, 0);
+
+            tempo.RotationForDutyCicle = 0;
+            Assert.Equal(0m, tempo.Value);
+            tempo.Value = 50m;
             Assert.Equal(12m, tempo.Tempo);
         }
 

@@ -25,11 +25,16 @@ namespace Almeto.Wpf.Graph
         {
             PropertyNotifier = new PropertyNotifier(OnPropertyChanged);
 
-            // Observes every channel in this collection, so a change to a channel's MinInst or
-            // MaxInst widens the logger's span.
+            // Observes every channel in this collection, so a channel's MinInst and MaxInst, when it
+            // is added and whenever they change, widen the logger's span.
             this._selfItemObserver = new CollectionItemObserver<ObservableCollection<ICanal>, ICanal>(this)
                 {
-                    ObserverFactory = n => new PropertyObserver<ICanal>(n).RegisterHandler(m => m.MinInst, VerifyMinInst).RegisterHandler(m=>m.MaxInst,VerifyMaxInst)
+                    ObserverFactory = n =>
+                    {
+                        VerifyMinInst(n);
+                        VerifyMaxInst(n);
+                        return new PropertyObserver<ICanal>(n).RegisterHandler(m => m.MinInst, VerifyMinInst).RegisterHandler(m=>m.MaxInst,VerifyMaxInst);
+                    }
                 };
             this.Name = name;
             this.Pontos = new ObservableCollection<PontoMarcado>();

@@ -10,7 +10,8 @@ public class MaxComparableEstatisticaViewModel<T> : EstatisticaViewModel<T> wher
     protected override void OnDataAdded(IList added, int index)
     {
         var maximo = added.OfType<IGenericSensorData<T>>().Max(n => n.Valor);
-        if (maximo.CompareTo(Value) > 0)
+        // No value yet means the channel was empty, so the first readings set it.
+        if (((EstatisticaViewModel)this).Value == null || maximo.CompareTo(Value) > 0)
         {
             Value = maximo;
         }
