@@ -157,8 +157,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			{
 				enumerator.GetCurrent(ref p);
 
-				// _points is reused between updates; slots past _pointsCount can hold stale points
-				// from a longer earlier series.
+				// _points is reused between updates; the slots a longer earlier series left past
+				// the new end are dropped below.
 				if (_points.Count == index)
 				{
 					_points.Add(p);
@@ -172,6 +172,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			}
 
 			_pointsCount = index;
+			_points.RemoveRange(index, _points.Count - index);
 
 			Filter();
 
@@ -196,8 +197,6 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 				_pointsToDraw.Clear();
 			}
 
-			// Checks the backing list size, not _pointsCount, so stale points can let fewer than
-			// two current points through.
 			if (_points.Count < 2) return;
 
 			var transform = GetTransform();
