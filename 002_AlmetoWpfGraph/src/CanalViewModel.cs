@@ -220,6 +220,8 @@ namespace Almeto.Wpf.Graph
                     ShowScale = false;
 
                 RaisePropertyChanged(() => Highlight);
+                IncreaseHighlightLevelCommand.RaiseCanExecuteChanged();
+                DecreaseHighlightLevelCommand.RaiseCanExecuteChanged();
             }
         }
 

@@ -140,6 +140,7 @@ namespace Almeto.Wpf.Graph
                 VerifyAndInsert(canal);
 
                 canal.PropertyChanged += OnCanalPropertyChanged;
+                canal.CanalModel.PropertyChanged += OnCanalModelPropertyChanged;
             }
         }
 
@@ -272,14 +273,12 @@ namespace Almeto.Wpf.Graph
                 throw new ArgumentException("The item \"legend\" is not present in the Rows collection!");
             }
 
-            foreach (CanalViewModel canal in legend)
-            {
-                canal.PropertyChanged -= OnCanalPropertyChanged;
-            }
-
             _dataloggerObservers.RemoveWhere(n => n.GetCollectionOrDefault() == legend);
 
             _rows.Remove(legend);
+
+            // Unhooks the row's channels and rebuilds the columns from the rows that remain.
+            OnCanalRemoved(legend, 0);
         }
 
         public void RemoveLegend(int index)

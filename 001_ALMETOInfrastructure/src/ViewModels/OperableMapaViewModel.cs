@@ -641,6 +641,7 @@ namespace ALMETO.Infrastructure.ViewModels {
                     FillColumnCommand?.RaiseCanExecuteChanged();
                     FillLineCommand?.RaiseCanExecuteChanged();
                     InterpolateCommand?.RaiseCanExecuteChanged();
+                    RestoreSelectedCellsCommand?.RaiseCanExecuteChanged();
                     RaisePropertyChanged("HasSelectedValues");
                     break;
                 case "PorcentagemUso":

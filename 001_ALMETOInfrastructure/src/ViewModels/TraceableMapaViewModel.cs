@@ -131,6 +131,14 @@ namespace ALMETO.Infrastructure.ViewModels
         _item00.PorcentagemUso = mod00;
         _item01.PorcentagemUso = mod01;
       }
+      else
+      {
+        _item01 = null;
+        _item10 = null;
+        _item11 = null;
+
+        _item00.PorcentagemUso = 1;
+      }
     }
 
     #endregion
