@@ -18,6 +18,24 @@ namespace ALMETO.Tests
             return canal.Select(n => n.Valor).ToList();
         }
 
+        // A channel whose readings a caller removes or replaces.
+        private class EditedCanal<T> : GenericCanal<T>
+        {
+            public void RemoveAt(int index)
+            {
+                var removed = Data[index];
+                Data.RemoveAt(index);
+                RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removed, index));
+            }
+
+            public void Replace(int index, T valor)
+            {
+                var old = Data[index];
+                Data[index] = new GenericSensorData<T>(old.Instante, valor);
+                RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, Data[index], old, index));
+            }
+        }
+
         // J8
         [Fact]
         public void RecordedChannelKeepsSpanExtremesAndValueAtAnInstant()
@@ -58,6 +76,22 @@ namespace ALMETO.Tests
             var convertido = new BitCanal(0);
             convertido.Add(1, 1);
             Assert.Throws<ArgumentException>(() => convertido.Add(1, 0));
+
+            // Channels built from readings take their span, bounds and last instant from them.
+            var gravado = new GenericCanal<double>(new List<double> { 2, 3 }, new List<double> { 5, 8 });
+            Assert.Throws<ArgumentException>(() => gravado.Add(2.5, 1));
+            gravado.Add(4, 6);
+            Assert.Equal(2, gravado.MinInst);
+            Assert.Equal(5, gravado.Min);
+            Assert.Equal(8, gravado.Max);
+
+            var dobro = new DelegateConvertGenericCanal<ushort, double>(r => r * 2.0, new List<double> { 2, 3 }, new List<ushort> { 5, 8 });
+            Assert.Equal(2, dobro.MinInst);
+            Assert.Equal(3, dobro.MaxInst);
+            Assert.Throws<ArgumentException>(() => dobro.Add(2.5, 1));
+            dobro.Add(4, 6);
+            Assert.Equal(10.0, dobro.Min);
+            Assert.Equal(16.0, dobro.Max);
         }
 
         // J9
@@ -226,12 +260,19 @@ namespace ALMETO.Tests
 
             faixa.Ranges.Remove(10);
             Assert.Equal(new ValueRange(5, double.PositiveInfinity), faixa.Value);
+
+            // Moved to another channel, a statistic no longer follows the first one.
+            var outro = new GenericCanal<double>();
+            outro.Add(0, 3);
+            maxAny.Canal = outro;
+            canal.Add(5, 20);
+            Assert.Equal(3m, maxAny.Value);
         }
 
         [Fact]
         public void StatisticsOnAnEmptyChannelFollowItsFirstReadings()
         {
-            var canal = new GenericCanal<double>();
+            var canal = new EditedCanal<double>();
             var minAny = new MinEstatisticaViewModel { Canal = canal };
             var maxData = new MaxSensorDataEstatisticaViewModel { Canal = canal };
             var min = new MinEstatisticaViewModel<double> { Canal = canal };
@@ -240,14 +281,34 @@ namespace ALMETO.Tests
             Assert.Null(minAny.Value);
             Assert.Null(maxData.Value);
 
-            canal.Add(0, -3);
+            // Emptied, then filled again.
+            canal.Add(0, 7);
+            canal.RemoveAt(0);
+            Assert.Null(((EstatisticaViewModel)maxComparable).Value);
+            canal.Add(0.5, -3);
             canal.Add(1, -5);
 
             Assert.Equal(-5m, minAny.Value);
-            Assert.Equal(0.0, ((ISensorData)maxData.Value).Instante);
+            Assert.Equal(0.5, ((ISensorData)maxData.Value).Instante);
             Assert.Equal(-5m, min.Value);
             Assert.Equal(-3m, max.Value);
             Assert.Equal(-3.0, maxComparable.Value);
+        }
+
+        [Fact]
+        public void StatisticsSkipReadingsThatAreNoNumber()
+        {
+            var canal = new EditedCanal<string>();
+            var minAny = new MinEstatisticaViewModel { Canal = canal };
+            var maxAny = new MaxEstatisticaViewModel { Canal = canal };
+
+            canal.Add(0, null);
+            canal.Add(1, "4");
+            canal.Replace(0, null);
+            canal.Replace(1, "6");
+
+            Assert.Equal(6m, minAny.Value);
+            Assert.Equal(6m, maxAny.Value);
         }
 
         [Fact]
@@ -307,6 +368,7 @@ namespace ALMETO.Tests
             var relacoes = new[] { new RelacaoMarcha(1, 12), new RelacaoMarcha(2, 8), new RelacaoMarcha(3, 5.6) };
             // 60 km/h on a 60 cm wheel is about 530.5 wheel rpm: 3000 / 530.5 = 5.65.
             Assert.Equal(3, CanalMarchaRelacionalCalculator.CalculateMarcha(relacoes, 3000, 60, 60));
+            Assert.Equal(0, CanalMarchaRelacionalCalculator.CalculateMarcha(new RelacaoMarcha[0], 3000, 60, 60));
 
             var rotacao = new GenericCanal<ushort>();
             rotacao.Add(0, 3000);
@@ -320,6 +382,13 @@ namespace ALMETO.Tests
             while (marchas.MoveNext())
                 lidas.Add(marchas.Current.Valor);
             Assert.Equal(new[] { 3, 2 }, lidas);
+        }
+
+        // J14
+        [Fact]
+        public void RangeCenterIsItsMidpoint()
+        {
+            Assert.Equal(15m, new Range(10, 20).Center());
         }
 
         // J16

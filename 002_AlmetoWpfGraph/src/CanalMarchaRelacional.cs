@@ -147,10 +147,15 @@ namespace Almeto.Wpf.Graph
         /// <summary>
         /// The enumerator follows the samples of the engine speed channel and looks up road speed
         /// at each sample's instant. The wheel diameter is copied now, while the ratio table is the
-        /// live collection.
+        /// live collection. With either source channel missing there are no samples.
         /// </summary>
         protected override IEnumerator<IGenericSensorData<int>> CreateGenericEnumerator()
         {
+            if (this._canalRotacao == null || this._canalVelocidade == null)
+            {
+                return Enumerable.Empty<IGenericSensorData<int>>().GetEnumerator();
+            }
+
             return new CanalMarchaRelacionalEnumerator(((IEnumerable<IGenericSensorData<ushort>>)this._canalRotacao).GetEnumerator(), this._canalVelocidade, this._diametroRodaLivre, this.Relacoes);
         }
 
@@ -259,8 +264,8 @@ namespace Almeto.Wpf.Graph
             var rotMotor = rotacao / rotRoda;
 
             // OrderBy is stable, so when two ratios are equally close the earlier row is chosen.
-            // An empty table makes First throw.
-            var matching = relacoes.OrderBy(n => Math.Abs(n.Relacao - rotMotor)).First();
+            // An empty table gives the default row, gear 0.
+            var matching = relacoes.OrderBy(n => Math.Abs(n.Relacao - rotMotor)).FirstOrDefault();
 
             return matching.Marcha;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using CollectionExtensions;
 
 namespace Almeto.Wpf.Graph
@@ -14,6 +15,8 @@ namespace Almeto.Wpf.Graph
         /// </summary>
         private double _lastInstant = Double.NegativeInfinity;
 
+        private bool _boundsSeeded;
+
         #endregion
 
         #region Constructor
@@ -26,6 +29,15 @@ namespace Almeto.Wpf.Graph
         protected ConvertGenericCanal(IList<IGenericSensorData<TRaw>> values)
         {
             Data = values;
+
+            // Samples given here seed the span and the last instant; they seed Min and Max on the
+            // first Add, as a subclass can convert only once it is built.
+            if (values.Count > 0)
+            {
+                _lastInstant = values[values.Count - 1].Instante;
+                MinInst = values[0].Instante;
+                MaxInst = _lastInstant;
+            }
         }
 
         protected ConvertGenericCanal(IList<double> instantes, IList<TRaw> values)
@@ -58,6 +70,13 @@ namespace Almeto.Wpf.Graph
                 MaxInst = instante;
 
             var valorCon = ConvertValor(valor);
+
+            if (!_boundsSeeded && Data.Count > 0)
+            {
+                Min = Data.Select(n => ConvertValor(n.Valor)).Min();
+                Max = Data.Select(n => ConvertValor(n.Valor)).Max();
+            }
+            _boundsSeeded = true;
 
             if (Data.Count > 0)
             {

@@ -73,10 +73,11 @@ namespace Almeto.Wpf.Graph
 
         /// <summary>
         /// Replaces the observer with one on the new channel, then recomputes right away so Value
-        /// matches the new data.
+        /// matches the new data. The old channel is no longer observed.
         /// </summary>
         protected virtual void OnCanalChanged(ICanal oldCanal, ICanal newCanal)
         {
+            this._collectionObserver?.Dispose();
 
             this._collectionObserver = new DelegateCollectionObserver(newCanal)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Collections.Specialized;
 using System.Diagnostics;
+using System.Linq;
 using CollectionExtensions;
 using Estruturas;
 
@@ -21,6 +22,16 @@ namespace Almeto.Wpf.Graph
         public GenericCanal(IList<IGenericSensorData<T>> values)
         {
             Data = values;
+
+            // Readings given here seed the span, the bounds and the last instant, as Add would.
+            if (values.Count > 0)
+            {
+                _lastAddedData = values[values.Count - 1];
+                MinInst = values[0].Instante;
+                MaxInst = _lastAddedData.Instante;
+                Min = values.Min(n => n.Valor);
+                Max = values.Max(n => n.Valor);
+            }
         }
 
         public GenericCanal(IList<double> instantes, IList<T> values)

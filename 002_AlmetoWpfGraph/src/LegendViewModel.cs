@@ -273,6 +273,7 @@ namespace Almeto.Wpf.Graph
                 throw new ArgumentException("The item \"legend\" is not present in the Rows collection!");
             }
 
+            _dataloggerObservers.Where(n => n.GetCollectionOrDefault() == legend).ForEach(n => n.Dispose());
             _dataloggerObservers.RemoveWhere(n => n.GetCollectionOrDefault() == legend);
 
             _rows.Remove(legend);

@@ -22,10 +22,10 @@ public class MaxComparableEstatisticaViewModel<T> : EstatisticaViewModel<T> wher
     protected override void OnDataRemoved(IList removed, int index)
     {
         // Removing a reading below the current maximum cannot change it, so the channel is
-        // rescanned only when a removed value ties the maximum.
+        // rescanned only when a removed value ties the maximum; an emptied channel gives null.
         if (removed.OfType<IGenericSensorData<T>>().Any(n => n.Valor.CompareTo(Value) == 0))
         {
-            Value = CalculateGeneric();
+            RefreshValue();
         }
     }
 

@@ -17,10 +17,10 @@ namespace Almeto.Wpf.Graph
 
         protected override void OnDataAdded(IList added, int index)
         {
-            decimal novoMax = GetIConvertibleValues(added).Max(n => n.ToDecimal(CultureInfo.CurrentCulture));
+            decimal? novoMax = GetIConvertibleValues(added).Max(n => (decimal?)n.ToDecimal(CultureInfo.CurrentCulture));
 
             // A null or non-convertible Value counts as decimal.MinValue, so the first data added
-            // always becomes the maximum.
+            // always becomes the maximum. An add with no convertible reading changes nothing.
             if (novoMax > GetConvertedValue())
             {
                 Value = novoMax;
@@ -43,7 +43,7 @@ namespace Almeto.Wpf.Graph
 
         protected override void OnDataReplaced(IList oldItems, IList newItems, int startIndex)
         {
-            decimal newMax = GetIConvertibleValues(newItems).Max(n => n.ToDecimal(CultureInfo.CurrentCulture));
+            decimal? newMax = GetIConvertibleValues(newItems).Max(n => (decimal?)n.ToDecimal(CultureInfo.CurrentCulture));
 
             if (newMax > GetConvertedValue())
             {

@@ -12,10 +12,10 @@ namespace Almeto.Wpf.Graph
 
         protected override void OnDataAdded(IList added, int index)
         {
-            // Readings whose Valor is not IConvertible are skipped; if none remain, Min throws on
-            // the empty sequence.
+            // Readings whose Valor is not IConvertible are skipped; if none remain, newMin is null
+            // and nothing changes.
             var newMin = GetIConvertibleValues(added)
-                .Min(s => s.ToDecimal(CultureInfo.CurrentCulture));
+                .Min(s => (decimal?)s.ToDecimal(CultureInfo.CurrentCulture));
 
             if (newMin < GetConvertedValue())
             {
@@ -39,7 +39,7 @@ namespace Almeto.Wpf.Graph
         protected override void OnDataReplaced(IList oldItems, IList newItems, int startIndex)
         {
             var newMin = GetIConvertibleValues(newItems)
-                .Min(s => s.ToDecimal(CultureInfo.CurrentCulture));
+                .Min(s => (decimal?)s.ToDecimal(CultureInfo.CurrentCulture));
 
             if (newMin < GetConvertedValue())
             {

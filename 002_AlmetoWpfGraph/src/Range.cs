@@ -58,7 +58,7 @@ namespace Almeto.Wpf.Graph
 
         public decimal Center ()
         {
-            return (End - Start) / 2;
+            return (Start + End) / 2;
         }
     }
 }

@@ -89,8 +89,6 @@ namespace Almeto.Wpf.Graph
                 if (Math.Abs(this._minInst - value) < 0.001)
                     return;
 
-                this._minInst = value;
-
                 this.PropertyNotifier.SetAndRaiseIfNecessary(ref this._minInst, value);
             }
         }

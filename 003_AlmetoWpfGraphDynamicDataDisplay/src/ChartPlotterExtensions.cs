@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -25,10 +26,11 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			new FrameworkPropertyMetadata(false, OnMonitorVisibleAreaChanged));
 		/// <summary>
 		/// Lets the static viewport handler, which only gets the viewport as sender, find its
-		/// chart. An entry stays until MonitorVisibleArea is set back to false.
+		/// chart. An entry stays until MonitorVisibleArea is set back to false or the chart is
+		/// collected, as the table holds neither the viewport nor its chart alive.
 		/// </summary>
-		private static readonly IDictionary<Viewport2D, ChartPlotter> ViewportToPlotterMap =
-			new Dictionary<Viewport2D, ChartPlotter>();
+		private static readonly ConditionalWeakTable<Viewport2D, ChartPlotter> ViewportToPlotterMap =
+			new ConditionalWeakTable<Viewport2D, ChartPlotter>();
 
 		static void OnMonitorVisibleAreaChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
@@ -39,7 +41,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 				// With no check for an existing subscription, setting true twice adds the handler
 				// twice.
 				chart.Viewport.PropertyChanged += OnViewportPropertyChanged;
-				ViewportToPlotterMap[chart.Viewport] = chart;
+				ViewportToPlotterMap.Remove(chart.Viewport);
+				ViewportToPlotterMap.Add(chart.Viewport, chart);
 			}
 			else
 			{
@@ -57,7 +60,9 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			switch (e.PropertyName)
 			{
 				case "Visible":
-					var chart = ViewportToPlotterMap[sender as Viewport2D] as Plotter2D;
+					ChartPlotter plotter;
+					ViewportToPlotterMap.TryGetValue(sender as Viewport2D, out plotter);
+					var chart = plotter as Plotter2D;
 					// SetCurrentValue keeps a binding on VisibleArea in place, where SetValue
 					// would replace it. The callback runs only when the value differs, and then
 					// writes the same rectangle back to the viewport.
@@ -111,6 +116,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			// current at load time, so only the last value set before load is applied.
 			if (!chart.IsLoaded)
 			{
+				// One handler per chart, however often the menu is set before load.
+				chart.Loaded -= OnChartLoaded_ContextMenuProperty;
 				chart.Loaded += OnChartLoaded_ContextMenuProperty;
 				return;
 			}

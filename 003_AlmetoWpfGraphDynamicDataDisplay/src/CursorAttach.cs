@@ -33,14 +33,12 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 		private static void OnDataPositionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			CursorCoordinateGraph cursor = (CursorCoordinateGraph)d;
 
-			//Transforma a opsição correta dos cursores e o ponteiros do mouse
-			var transform = GetTransform(cursor);
 			// When AttachFollowMouse is false, both properties share one coordinate space and the
-			// value is copied unconverted.
+			// value is copied unconverted, so no plotter is needed.
 			var newPosition = (Point)e.NewValue;
 
 			// if AttachFollowMouse is set to true then transform data pos into screen pos else leave position as is (no transforms)
-			var newPosition_trans = GetAttachFollowMouse(cursor) ? newPosition.DataToScreen(transform) : newPosition;
+			var newPosition_trans = GetAttachFollowMouse(cursor) ? newPosition.DataToScreen(GetTransform(cursor)) : newPosition;
 
 			// do nothing when OnPositionChanged fires the change event
 			if (!Cursors.Contains(cursor)) {
@@ -54,6 +52,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 					// SetCurrentValue keeps any binding on Position instead of replacing it with a
 					// local value.
 					cursor.SetCurrentValue(CursorCoordinateGraph.PositionProperty, newPosition_trans);
+					// The echo, if Position is watched, has run by now; the lock is released either way.
+					Cursors.Remove(cursor);
 				}
 			} else //We had locked the cursor, so remove the lock and wait for user input to produce an event
 			{
@@ -85,23 +85,36 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 		private static void OnWatchDataPositionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			var cursor = (CursorCoordinateGraph)d;
 			if ((bool)e.NewValue) {
-				// The subscription lives on the shared descriptor; setting the property to false
-				// is the only place it is removed.
+				// The subscription lives on the shared descriptor, which holds the cursor, so it is
+				// dropped while the cursor is unloaded and made again when it loads.
 				PositionPropertyDescriptor.AddValueChanged(cursor, OnPositionChanged);
+				cursor.Loaded += OnWatchedCursorLoaded;
+				cursor.Unloaded += OnWatchedCursorUnloaded;
 			} else {
 				PositionPropertyDescriptor.RemoveValueChanged(cursor, OnPositionChanged);
+				cursor.Loaded -= OnWatchedCursorLoaded;
+				cursor.Unloaded -= OnWatchedCursorUnloaded;
 			}
+		}
+
+		private static void OnWatchedCursorLoaded(object sender, RoutedEventArgs e) {
+			// Removed first, so a cursor watched before its first load is subscribed once.
+			PositionPropertyDescriptor.RemoveValueChanged(sender, OnPositionChanged);
+			PositionPropertyDescriptor.AddValueChanged(sender, OnPositionChanged);
+		}
+
+		private static void OnWatchedCursorUnloaded(object sender, RoutedEventArgs e) {
+			PositionPropertyDescriptor.RemoveValueChanged(sender, OnPositionChanged);
 		}
 
 		//Executado ao alterar a posição do cursor
 
 		private static void OnPositionChanged(object sender, EventArgs e) {
 			var cursor = (CursorCoordinateGraph)sender;
-			var transform = GetTransform(cursor);
 			var newPosition_trans = cursor.Position;
 
 			// if AttachFollowMouse is set to true then transform screen pos into data coordinates pos else leave position as is (no transforms)
-			Point newPosition = GetAttachFollowMouse(cursor) ? newPosition_trans.ScreenToData(transform) : newPosition_trans;
+			Point newPosition = GetAttachFollowMouse(cursor) ? newPosition_trans.ScreenToData(GetTransform(cursor)) : newPosition_trans;
 
 			if (!Cursors.Contains(cursor)) // do nothing when OnDataPositionChanged fires the change event
 			{

@@ -24,13 +24,11 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 			if (!IsVisible) return;
 			CoordinateTransform transform = GetTransform();
 			DataRect bounds = Viewport.Visible.ViewportToData(transform);
-			// The padding is in data units, so points up to 0.1 outside the visible rect are still
-			// kept.
+			// The padding is in data units, so points up to 0.1 outside the visible time range are
+			// still kept.
 			double pad = 0.1;
 			double xmin = bounds.XMin - pad;
 			double xmax = bounds.XMax + pad;
-			double ymin = bounds.YMin - pad;
-			double ymax = bounds.YMax + pad;
 			if (_visiblePoints == null) {
 				_visiblePoints = new List<Point>();
 			}
@@ -46,7 +44,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 			while (enumerator.MoveNext()) {
 				enumerator.GetCurrent(ref point);
 
-				if (point.X >= xmin && point.X <= xmax && point.Y >= ymin && point.Y <= ymax) {
+				// A point above or below the view still joins its neighbours; drawing clips it.
+				if (point.X >= xmin && point.X <= xmax) {
 					// Slots from an earlier update are overwritten and the list grows only when it
 					// is shorter; entries past count are trimmed afterwards.
 					if (_visiblePoints.Count == count) {

@@ -25,15 +25,15 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 			double pad = 0.1;
 			double? xmin = bounds.XMin - pad;
 			double? xmax = bounds.XMax + pad;
-			double? ymin = bounds.YMin - pad;
-			double? ymax = bounds.YMax + pad;
 			List<Point> points = new List<Point>();
 			var enumerator = DataSource.GetEnumerator(GetContext());
 			Point point = new Point();
 			while (enumerator.MoveNext()) {
 				enumerator.GetCurrent(ref point);
 
-				if (point.X >= xmin && point.X <= xmax && point.Y >= ymin && point.Y <= ymax) {
+				// Only the visible time range is kept; a point above or below the view still joins
+				// its neighbours, and drawing clips it.
+				if (point.X >= xmin && point.X <= xmax) {
 					points.Add(point);
 				}
 			}
@@ -91,6 +91,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 		}
 		public void Deslocar(double offsetX, double offsetY) {
 			_offset.X = offsetX;
+			_offset.Y = offsetY;
 			Update();
 		}
 		public Point DeslocamentoAtual {

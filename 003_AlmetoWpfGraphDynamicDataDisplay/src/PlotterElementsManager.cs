@@ -18,14 +18,15 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 	public class PlotterElementsManager : DependencyObject
 	{
 		/// <summary>
-		/// Maps each observed collection, or the view made from it, to its chart so collection
-		/// change events can find the chart from the sender alone.
+		/// Maps each observed collection, or the view made from it, to its charts so collection
+		/// change events can find the charts from the sender alone. A chart has an entry while it
+		/// has a source and is not unloaded.
 		/// </summary>
-		private static readonly IDictionary<object, ChartPlotter> CollectionToChartMapper
-			= new Dictionary<object, ChartPlotter>();
+		private static readonly IDictionary<object, List<ChartPlotter>> CollectionToChartMapper
+			= new Dictionary<object, List<ChartPlotter>>();
 		/// <summary>
 		/// Per chart, maps each source item to the element made for it; an item the factory
-		/// returned null for has no entry.
+		/// returned null for has no entry. A chart's entry goes when it lets go of its source.
 		/// </summary>
 		private static readonly IDictionary<ChartPlotter, IDictionary<object, IPlotterElement>> ObjectToPlotterElementMapper
 			= new Dictionary<ChartPlotter, IDictionary<object, IPlotterElement>>();
@@ -55,22 +56,39 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 
 			if (e.OldValue != null)
 			{
-				var oldCollection = e.OldValue as INotifyCollectionChanged;
+				// The chart observes the old source itself or the view it made from it, unless it
+				// let go of it when it was unloaded.
+				var observed = CollectionToChartMapper.FirstOrDefault(n => n.Value.Contains(chart)).Key;
 
-				if (oldCollection != null)
+				if (observed != null)
 				{
-					oldCollection.CollectionChanged -= OnPlotterElementsSourceCollectionChanged;
+					var charts = CollectionToChartMapper[observed];
+					charts.Remove(chart);
+
+					// The last chart on a collection stops observing it.
+					if (charts.Count == 0)
+					{
+						var oldCollection = observed as INotifyCollectionChanged;
+
+						if (oldCollection != null)
+						{
+							oldCollection.CollectionChanged -= OnPlotterElementsSourceCollectionChanged;
+						}
+
+						CollectionToChartMapper.Remove(observed);
+					}
+
+					PlotterElementsSourceCollectionChangedHelper(chart, null, (System.Collections.IEnumerable)observed);
 				}
 
-				// Must be removed before the old items are torn down, otherwise a later Add of the
-				// same collection to another chart would throw on the duplicate key.
-				CollectionToChartMapper.Remove(e.OldValue);
-
-				PlotterElementsSourceCollectionChangedHelper(chart, null, (System.Collections.IEnumerable)e.OldValue);
+				ObjectToPlotterElementMapper.Remove(chart);
 			}
 
 			if (e.NewValue != null)
 			{
+				chart.Unloaded -= OnChartUnloaded;
+				chart.Unloaded += OnChartUnloaded;
+
 				// A source that can make a view is observed through the view, so the view, not the
 				// source, becomes the key in CollectionToChartMapper.
 				var cvf = e.NewValue as ICollectionViewFactory;
@@ -80,20 +98,27 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 					var view = cvf.CreateView();
 					view.CollectionChanged += OnPlotterElementsSourceCollectionChanged;
 
-					CollectionToChartMapper.Add(view, chart);
+					CollectionToChartMapper.Add(view, new List<ChartPlotter> { chart });
 
 					PlotterElementsSourceCollectionChangedHelper(chart, view, null);
 				}
 				else
 				{
 					var newCollection = e.NewValue as INotifyCollectionChanged;
+					List<ChartPlotter> charts;
 
-					if (newCollection != null)
+					// A collection shared by several charts is observed once, for all of them.
+					if (!CollectionToChartMapper.TryGetValue(e.NewValue, out charts))
 					{
-						newCollection.CollectionChanged += OnPlotterElementsSourceCollectionChanged;
+						if (newCollection != null)
+						{
+							newCollection.CollectionChanged += OnPlotterElementsSourceCollectionChanged;
+						}
+
+						CollectionToChartMapper.Add(e.NewValue, charts = new List<ChartPlotter>());
 					}
 
-					CollectionToChartMapper.Add(e.NewValue, chart);
+					charts.Add(chart);
 
 					PlotterElementsSourceCollectionChangedHelper(chart, (System.Collections.IEnumerable)e.NewValue, null);
 				}
@@ -102,30 +127,53 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 
 		private static void OnPlotterElementsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			if (e.Action == NotifyCollectionChangedAction.Reset)
+			foreach (var plotter in CollectionToChartMapper[sender])
 			{
-				// Reset carries no old items, so every element recorded for this chart is dropped
-				// and the whole sender is enumerated again as new items.
-				var plotter = CollectionToChartMapper[sender];
-				var dictionary = ObjectToPlotterElementMapper[plotter];
-
-				foreach (var item in dictionary.ToList())
+				if (e.Action == NotifyCollectionChangedAction.Reset)
 				{
-					// Entries whose element is no longer among the chart's children stay in the
-					// dictionary, and a later Add of the same item would throw on the duplicate
-					// key.
-					if (plotter.Children.Contains(item.Value))
+					// Reset carries no old items, so every element recorded for this chart is dropped
+					// and the whole sender is enumerated again as new items.
+					var dictionary = ObjectToPlotterElementMapper[plotter];
+
+					foreach (var item in dictionary.ToList())
 					{
-						RemovePlotterElement(plotter, item.Value);
+						// An element already taken off the chart by other means only loses its entry.
+						if (plotter.Children.Contains(item.Value))
+						{
+							RemovePlotterElement(plotter, item.Value);
+						}
 						dictionary.Remove(item.Key);
 					}
+
+					PlotterElementsSourceCollectionChangedHelper(plotter, sender as System.Collections.IEnumerable, null);
+					continue;
 				}
 
-				PlotterElementsSourceCollectionChangedHelper(CollectionToChartMapper[sender], sender as System.Collections.IEnumerable, null);
-				return;
+				PlotterElementsSourceCollectionChangedHelper(plotter, e.NewItems, e.OldItems);
 			}
+		}
 
-			PlotterElementsSourceCollectionChangedHelper(CollectionToChartMapper[sender], e.NewItems, e.OldItems);
+		/// <summary>
+		/// A chart out of the tree lets go of its source, so the maps do not keep a discarded chart;
+		/// it observes the source again when it loads.
+		/// </summary>
+		private static void OnChartUnloaded(object sender, RoutedEventArgs e)
+		{
+			var chart = (ChartPlotter)sender;
+			chart.Unloaded -= OnChartUnloaded;
+			chart.Loaded += OnChartLoaded;
+			OnPlotterElementsSourceChanged(chart, new DependencyPropertyChangedEventArgs(PlotterElementsSourceProperty, GetPlotterElementsSource(chart), null));
+		}
+
+		private static void OnChartLoaded(object sender, RoutedEventArgs e)
+		{
+			var chart = (ChartPlotter)sender;
+			chart.Loaded -= OnChartLoaded;
+			// A source set while the chart was unloaded is observed already.
+			if (!CollectionToChartMapper.Values.Any(n => n.Contains(chart)))
+			{
+				OnPlotterElementsSourceChanged(chart, new DependencyPropertyChangedEventArgs(PlotterElementsSourceProperty, null, GetPlotterElementsSource(chart)));
+			}
 		}
 
 		private static void PlotterElementsSourceCollectionChangedHelper(ChartPlotter chart, System.Collections.IEnumerable newItems, System.Collections.IEnumerable oldItems)
@@ -143,9 +191,13 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			{
 				foreach (var item in oldItems)
 				{
-					// Throws KeyNotFoundException for an item that never got an element, for
-					// example when the factory was null or returned null.
-					var element = plotterElementsToObject[item];
+					// An item that never got an element, for example when the factory was null or
+					// returned null, has nothing to remove.
+					IPlotterElement element;
+					if (!plotterElementsToObject.TryGetValue(item, out element))
+					{
+						continue;
+					}
 					RemovePlotterElement(chart, element);
 					plotterElementsToObject.Remove(item);
 				}
@@ -156,18 +208,17 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 				foreach (var item in newItems)
 				{
 					// The factory is read per item, so a factory set after the source has no
-					// effect until items are added again.
+					// effect until items are added again. An item already shown, such as one the
+					// source holds twice, keeps its one element.
 					var elementFactory = GetPlotterElementFactory(chart);
 					
-					if (elementFactory != null)
+					if (elementFactory != null && !plotterElementsToObject.ContainsKey(item))
 					{
 						var element = elementFactory.CreatePlotterElement(chart, item);
 
 						if (element != null)
 						{
 							element.AddToPlotter(chart);
-							// Duplicate items in the source throw here, since the item is the
-							// dictionary key.
 							plotterElementsToObject.Add(item, element);
 						}
 					}

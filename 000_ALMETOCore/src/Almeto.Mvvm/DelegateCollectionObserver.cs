@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 namespace Almeto.Mvvm
 {
     /// <summary>Dispatches a collection's changes to one action per kind of change; the collection may be null.</summary>
-    public class DelegateCollectionObserver
+    public class DelegateCollectionObserver : IDisposable
     {
         private readonly INotifyCollectionChanged _collection;
 
@@ -34,6 +34,13 @@ namespace Almeto.Mvvm
         public INotifyCollectionChanged GetCollectionOrDefault()
         {
             return _collection;
+        }
+
+        /// <summary>Stops observing the collection.</summary>
+        public void Dispose()
+        {
+            if (_collection != null)
+                _collection.CollectionChanged -= OnCollectionChanged;
         }
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -22,9 +22,9 @@ namespace ALMETO.Infrastructure.ViewModels
         public EditableModelViewModel(T modelObject, bool isInEditMode)
             : base(modelObject)
         {
-            BeginEditCommand = new DelegateCommand(BeginEdit);
-            CancelEditCommand = new DelegateCommand(CancelEdit);
-            EndEditCommand = new DelegateCommand(EndEdit);
+            BeginEditCommand = new DelegateCommand(BeginEdit, CanBeginEdit);
+            CancelEditCommand = new DelegateCommand(CancelEdit, CanCancelEdit);
+            EndEditCommand = new DelegateCommand(EndEdit, CanEndEdit);
 
             if (isInEditMode)
             {

@@ -34,6 +34,12 @@ namespace ALMETO.Infrastructure.ViewModels
             {
                 resultColumns = resultLines[linha].Split(';');
 
+                // A row shorter than the first gives no block.
+                if (resultColumns.Length < colunaCount)
+                {
+                    return null;
+                }
+
                 for (int coluna = 0; coluna < colunaCount; coluna++)
                 {
                     // Invariant culture matches the writer, which formats with InvariantCulture,
@@ -65,6 +71,11 @@ namespace ALMETO.Infrastructure.ViewModels
             for (int linha = 0; linha < linhaCount; linha++)
             {
                 resultColumns = resultLines[linha].Split(';');
+
+                if (resultColumns.Length < colunaCount)
+                {
+                    return false;
+                }
 
                 for (int coluna = 0; coluna < colunaCount; coluna++)
                 {

@@ -38,9 +38,15 @@ namespace ALMETO.Infrastructure.ViewModels
 
             var selectedCells = copyData.GetPropertyValueOrDefault<IEnumerable>("SelectedCells");
 
+            // An empty selection gives no data.
+            if (!selectedCells.Cast<object>().Any())
+            {
+                return null;
+            }
+
             var textBuilder = string.Empty;
 
-            // Reads the first cell to seed the row, so an empty selection throws here.
+            // Reads the first cell to seed the row.
             var row = selectedCells.ElementAt(0).GetPropertyValueOrDefault<RPM>("Linha");
             RPM currRow = null;
 

@@ -176,8 +176,7 @@ namespace ALMETO.Infrastructure.ViewModels {
 
         /// <summary>
         /// Pastes a block with its top-left corner at the first selected cell. Rows and columns
-        /// past the visible edge are dropped unless LinhasInvertidas is set, and each pasted cell
-        /// becomes selected.
+        /// past the visible edge are dropped, and each pasted cell becomes selected.
         /// </summary>
         protected virtual void SetMultiValue(decimal[,] values) {
             // First() runs before the null check, so there must be a selected cell even when
@@ -203,12 +202,8 @@ namespace ALMETO.Infrastructure.ViewModels {
             var mapaRows = Linhas.Count(t => t.IsVisible);
             var mapaColumns = Colunas.Count(t => t.IsVisible);
 
-            var lastRow = LinhasInvertidas
-                              ? Math.Max(mapaFirstRow + valueRows, mapaRows)
-                              : Math.Min(mapaFirstRow + valueRows, mapaRows);
-            var lastColumn = LinhasInvertidas
-                                 ? Math.Max(mapaFirstColumn + valueColumns, mapaColumns)
-                                 : Math.Min(mapaFirstColumn + valueColumns, mapaColumns);
+            var lastRow = Math.Min(mapaFirstRow + valueRows, mapaRows);
+            var lastColumn = Math.Min(mapaFirstColumn + valueColumns, mapaColumns);
 
             StartBatchEdit();
 
@@ -663,16 +658,16 @@ namespace ALMETO.Infrastructure.ViewModels {
                     }
                     else {
                         // Otherwise the cell can only replace an extreme, never take one away, so
-                        // a comparison is enough. This path updates the enabled extremes without
-                        // checking IsEnabled.
+                        // a comparison is enough. Only an enabled cell can be an enabled extreme.
                         if (VerifyBigger(modelObject, MaximumSettedValue))
                             MaximumSettedValue = modelObject;
                         if (VerifySmaller(modelObject, MinimumSettedValue))
                             MinimumSettedValue = modelObject;
 
-                        if (VerifyBigger(modelObject, MaximumEnabledSettedValue))
+                        var isEnabled = Linhas.Any(l => Colunas.Any(c => l[c].ModelObject == modelObject && l[c].IsEnabled));
+                        if (isEnabled && VerifyBigger(modelObject, MaximumEnabledSettedValue))
                             MaximumEnabledSettedValue = modelObject;
-                        if (VerifySmaller(modelObject, MinimumEnabledSettedValue))
+                        if (isEnabled && VerifySmaller(modelObject, MinimumEnabledSettedValue))
                             MinimumEnabledSettedValue = modelObject;
                     }
                     RefreshAllCellsBackground();
@@ -860,7 +855,7 @@ namespace ALMETO.Infrastructure.ViewModels {
                 var mapaItem = linha[coluna];
                 if (mapaItem.IsEnabled && VerifyBigger(mapaItem.ModelObject, maxEnabledVal))
                     maxEnabledVal = mapaItem.ModelObject;
-                if (VerifySmaller(mapaItem.ModelObject, minEnabledVal))
+                if (mapaItem.IsEnabled && VerifySmaller(mapaItem.ModelObject, minEnabledVal))
                     minEnabledVal = mapaItem.ModelObject;
                 if (VerifyBigger(mapaItem.ModelObject, maxVal))
                     maxVal = mapaItem.ModelObject;
@@ -882,7 +877,7 @@ namespace ALMETO.Infrastructure.ViewModels {
                 var mapaItem = linha[coluna];
                 if (mapaItem.IsEnabled && VerifyBigger(mapaItem.ModelObject, maxEnabledVal))
                     maxEnabledVal = mapaItem.ModelObject;
-                if (VerifySmaller(mapaItem.ModelObject, minEnabledVal))
+                if (mapaItem.IsEnabled && VerifySmaller(mapaItem.ModelObject, minEnabledVal))
                     minEnabledVal = mapaItem.ModelObject;
                 if (VerifyBigger(mapaItem.ModelObject, maxVal))
                     maxVal = mapaItem.ModelObject;
