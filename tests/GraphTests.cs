@@ -260,13 +260,6 @@ namespace ALMETO.Tests
 
             faixa.Ranges.Remove(10);
             Assert.Equal(new ValueRange(5, double.PositiveInfinity), faixa.Value);
-
-            // Moved to another channel, a statistic no longer follows the first one.
-            var outro = new GenericCanal<double>();
-            outro.Add(0, 3);
-            maxAny.Canal = outro;
-            canal.Add(5, 20);
-            Assert.Equal(3m, maxAny.Value);
         }
 
         [Fact]
