@@ -73,8 +73,9 @@ namespace Almeto.Wpf.Graph
 
             if (!_boundsSeeded && Data.Count > 0)
             {
-                Min = Data.Select(n => ConvertValor(n.Valor)).Min();
-                Max = Data.Select(n => ConvertValor(n.Valor)).Max();
+                var convertidos = Data.Select(n => ConvertValor(n.Valor)).ToList();
+                Min = convertidos.Min();
+                Max = convertidos.Max();
             }
             _boundsSeeded = true;
 
