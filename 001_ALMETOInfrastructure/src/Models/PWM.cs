@@ -46,8 +46,8 @@ namespace ALMETO.Infrastructure.Models
         public decimal Step { get { return 1; }}
         public decimal MediumStep { get { return 5; } }
         public decimal HighStep { get { return 10; } }
-        public decimal Maximo { get { return 100; }}
-        public decimal Minimo { get { return 0; }}
+        public decimal Maximo { get { return MaximoPorcentagem; }}
+        public decimal Minimo { get { return MinimoPorcentagem; }}
         #endregion
     }
 }
