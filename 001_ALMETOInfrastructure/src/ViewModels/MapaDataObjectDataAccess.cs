@@ -12,14 +12,14 @@ namespace ALMETO.Infrastructure.ViewModels
     {
         public object GetData(System.Windows.IDataObject dObj, string defaultDataFormat)
         {
-            var cvsData = (string) dObj.GetData(System.Windows.DataFormats.CommaSeparatedValue);
+            var csvData = (string) dObj.GetData(System.Windows.DataFormats.CommaSeparatedValue);
 
-            if (cvsData == null)
+            if (csvData == null)
             {
                 return null;
             }
 
-            var resultLines = cvsData.Split('\n');
+            var resultLines = csvData.Split('\n');
             var resultColumns = resultLines[0].Split(';');
 
             // The text always ends with '\n', so the last split element is empty and is excluded.
@@ -53,14 +53,14 @@ namespace ALMETO.Infrastructure.ViewModels
 
         public bool CanGetData(System.Windows.IDataObject dObj, string defaultDataFormat)
         {
-            var cvsData = (string) dObj.GetData(System.Windows.DataFormats.CommaSeparatedValue);
+            var csvData = (string) dObj.GetData(System.Windows.DataFormats.CommaSeparatedValue);
 
-            if (cvsData == null)
+            if (csvData == null)
             {
                 return false;
             }
 
-            var resultLines = cvsData.Split('\n');
+            var resultLines = csvData.Split('\n');
             var resultColumns = resultLines[0].Split(';');
 
             var linhaCount = resultLines.Length - 1;

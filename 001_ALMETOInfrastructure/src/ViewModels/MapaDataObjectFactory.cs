@@ -15,14 +15,14 @@ namespace ALMETO.Infrastructure.ViewModels
     /// </summary>
     public class MapaDataObjectFactory : IDataObjectFactory
     {
-        #region ICvsValueProvider interface
+        #region ICsvValueProvider interface
 
         /// <summary>
         /// Lets a cell or its model supply its own clipboard text instead of the Value property.
         /// </summary>
-        public interface ICvsValueProvider
+        public interface ICsvValueProvider
         {
-            string GetCvsValue();
+            string GetCsvValue();
         }
 
         #endregion
@@ -98,20 +98,20 @@ namespace ALMETO.Infrastructure.ViewModels
         /// </summary>
         private string GetValueAsString(object item)
         {
-            var cvsValueProvider = item as ICvsValueProvider;
+            var csvValueProvider = item as ICsvValueProvider;
 
-            if (cvsValueProvider != null)
+            if (csvValueProvider != null)
             {
-                return cvsValueProvider.GetCvsValue();
+                return csvValueProvider.GetCsvValue();
             }
 
             var i = item.GetPropertyValueOrDefault<object>("ModelObject");
 
-            cvsValueProvider = i as ICvsValueProvider;
+            csvValueProvider = i as ICsvValueProvider;
 
-            if (cvsValueProvider != null)
+            if (csvValueProvider != null)
             {
-                return cvsValueProvider.GetCvsValue();
+                return csvValueProvider.GetCsvValue();
             }
 
             return i.GetPropertyValueOrDefault<System.IConvertible>("Value").ToString(CultureInfo.InvariantCulture);
