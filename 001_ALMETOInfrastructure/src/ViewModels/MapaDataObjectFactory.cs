@@ -44,7 +44,7 @@ namespace ALMETO.Infrastructure.ViewModels
                 return null;
             }
 
-            var textBuilder = string.Empty;
+            var csvText = string.Empty;
 
             // Reads the first cell to seed the row.
             var row = selectedCells.ElementAt(0).GetPropertyValueOrDefault<RPM>("Linha");
@@ -55,30 +55,30 @@ namespace ALMETO.Infrastructure.ViewModels
                 currRow = cell.GetPropertyValueOrDefault<RPM>("Linha");
                 // Compares row references, not values, so a new line starts only when the cell
                 // belongs to another RPM instance.
-                if ((object) row != currRow)
+                if (row != currRow)
                 {
                     row = currRow;
                     // Replaces the trailing ';' of the finished row with the row break.
-                    textBuilder = textBuilder.Remove(textBuilder.Length - 1);
-                    textBuilder += "\n";
+                    csvText = csvText.Remove(csvText.Length - 1);
+                    csvText += "\n";
                 }
 
-                textBuilder += GetValueAsString(cell);
-                textBuilder += ";";
+                csvText += GetValueAsString(cell);
+                csvText += ";";
             }
 
             // Final row also ends in '\n'; the reader relies on this when it drops the last split
             // element.
-            textBuilder = textBuilder.Remove(textBuilder.Length - 1);
-            textBuilder += "\n";
+            csvText = csvText.Remove(csvText.Length - 1);
+            csvText += "\n";
 
             // Tab-separated plain text is what spreadsheets expect on paste.
-            var plainTextBuilder = textBuilder.Replace(";", "\t");
+            var plainText = csvText.Replace(";", "\t");
 
             var data = new DataObject();
 
-            data.SetData(DataFormats.CommaSeparatedValue, textBuilder);
-            data.SetData(DataFormats.Text, plainTextBuilder);
+            data.SetData(DataFormats.CommaSeparatedValue, csvText);
+            data.SetData(DataFormats.Text, plainText);
 
             return data;
         }
@@ -105,16 +105,16 @@ namespace ALMETO.Infrastructure.ViewModels
                 return csvValueProvider.GetCsvValue();
             }
 
-            var i = item.GetPropertyValueOrDefault<object>("ModelObject");
+            var modelObject = item.GetPropertyValueOrDefault<object>("ModelObject");
 
-            csvValueProvider = i as ICsvValueProvider;
+            csvValueProvider = modelObject as ICsvValueProvider;
 
             if (csvValueProvider != null)
             {
                 return csvValueProvider.GetCsvValue();
             }
 
-            return i.GetPropertyValueOrDefault<System.IConvertible>("Value").ToString(CultureInfo.InvariantCulture);
+            return modelObject.GetPropertyValueOrDefault<System.IConvertible>("Value").ToString(CultureInfo.InvariantCulture);
         }
 
         #endregion
