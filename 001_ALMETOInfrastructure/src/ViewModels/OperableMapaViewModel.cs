@@ -365,8 +365,8 @@ namespace ALMETO.Infrastructure.ViewModels {
             if (!HasSelectedValues) {
                 return false;
             }
-            var linha = SelectedCells.First().Carga;
-            return SelectedCells.All(n => n.Carga == linha);
+            var carga = SelectedCells.First().Carga;
+            return SelectedCells.All(n => n.Carga == carga);
         }
 
         private void FillLine() {
@@ -393,8 +393,8 @@ namespace ALMETO.Infrastructure.ViewModels {
             if (!HasSelectedValues) {
                 return false;
             }
-            var coluna = SelectedCells.First().Linha;
-            return SelectedCells.All(n => n.Linha == coluna);
+            var linha = SelectedCells.First().Linha;
+            return SelectedCells.All(n => n.Linha == linha);
         }
 
         private void FillColumn() {
@@ -894,12 +894,12 @@ namespace ALMETO.Infrastructure.ViewModels {
         /// A null reference means no extreme has been found yet, so the first cell always wins.
         /// Ties keep the earlier cell.
         /// </summary>
-        private bool VerifySmaller(TData arg0, TData arg1) {
-            return arg1 == null || arg0.Value < arg1.Value;
+        private bool VerifySmaller(TData candidate, TData extreme) {
+            return extreme == null || candidate.Value < extreme.Value;
         }
 
-        private bool VerifyBigger(TData arg0, TData arg1) {
-            return arg1 == null || arg0.Value > arg1.Value;
+        private bool VerifyBigger(TData candidate, TData extreme) {
+            return extreme == null || candidate.Value > extreme.Value;
         }
 
         private void RefreshAllCellsBackground() {
