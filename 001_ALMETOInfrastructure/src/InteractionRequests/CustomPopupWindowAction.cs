@@ -168,8 +168,7 @@ namespace ALMETO.Infrastructure.InteractionRequests
                                                                  {
                                                                      var parentWindow =
                                                                          Window.GetWindow(
-                                                                             this.AssociatedObject as
-                                                                             FrameworkElement);
+                                                                             this.AssociatedObject);
                                                                      if (parentWindow != null)
                                                                      {
                                                                          // Top-left of the parent window in screen

@@ -62,7 +62,7 @@ namespace ALMETO.Infrastructure.ViewModels
       if (menorIdxLinha > 0 && linhaValor < GetValorFromLinha(linhasVisiveis[menorIdxLinha].Linha.ModelObject))
         menorIdxLinha--;
       var maiorIdxLinha = menorIdxLinha + 1;
-      var menorIdxColuna = colunasVisiveis.ToList().IndexOfNearestElement(cargaValor, n => GetValorFromCarga(n.ModelObject));
+      var menorIdxColuna = colunasVisiveis.IndexOfNearestElement(cargaValor, n => GetValorFromCarga(n.ModelObject));
       if (menorIdxColuna > 0 && cargaValor < GetValorFromCarga(colunasVisiveis[menorIdxColuna].ModelObject))
         menorIdxColuna--;
       var maiorIdxColuna = menorIdxColuna + 1;
