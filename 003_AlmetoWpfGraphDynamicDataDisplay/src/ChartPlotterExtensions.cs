@@ -60,9 +60,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			switch (e.PropertyName)
 			{
 				case "Visible":
-					ChartPlotter plotter;
-					ViewportToPlotterMap.TryGetValue(sender as Viewport2D, out plotter);
-					var chart = plotter as Plotter2D;
+					ChartPlotter chart;
+					ViewportToPlotterMap.TryGetValue(sender as Viewport2D, out chart);
 					// SetCurrentValue keeps a binding on VisibleArea in place, where SetValue
 					// would replace it. The callback runs only when the value differs, and then
 					// writes the same rectangle back to the viewport.

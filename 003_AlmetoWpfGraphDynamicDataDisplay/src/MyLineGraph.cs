@@ -23,8 +23,8 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 			CoordinateTransform transform = GetTransform();
 			DataRect bounds = Viewport.Visible.ViewportToData(transform);
 			double pad = 0.1;
-			double? xmin = bounds.XMin - pad;
-			double? xmax = bounds.XMax + pad;
+			double xmin = bounds.XMin - pad;
+			double xmax = bounds.XMax + pad;
 			List<Point> points = new List<Point>();
 			var enumerator = DataSource.GetEnumerator(GetContext());
 			Point point = new Point();

@@ -258,9 +258,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 
 					geometry.Freeze();
 
-					var linePen = LinePen;
-
-					dc.DrawGeometry(brush: null, pen: linePen, geometry: geometry);
+					dc.DrawGeometry(brush: null, pen: LinePen, geometry: geometry);
 				}
 			}
 		}
