@@ -256,7 +256,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
             Point mousePos = point.ScreenToViewport(Viewport.Transform);
 
             // Get zoom speed (wheel rotation steps * base zoom speed)
-            double k = Math.Abs(delta / 120) * ZoomSpeed;
+            double k = Math.Abs(delta / Mouse.MouseWheelDeltaForOneLine) * ZoomSpeed;
 
             // Integer division means a Delta smaller than 120 gives k = 0, and that wheel event is
             // ignored.
