@@ -86,20 +86,20 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 
 			Point prevPoint = points[0].DataToScreen(transform);
 
-			int filteredIndex = 0;
+			int index = 0;
 
-			if (filtered.Count == filteredIndex) {
+			if (filtered.Count == index) {
 				filtered.Add(prevPoint);
 			} else {
-				filtered[filteredIndex] = prevPoint;
+				filtered[index] = prevPoint;
 			}
 			Point curPoint;
 			Vector diff;
 
 			int destIndex = 1;
 
-			for (filteredIndex = 1; filteredIndex < count; filteredIndex++) {
-				curPoint = points[filteredIndex].DataToScreen(transform);
+			for (index = 1; index < count; index++) {
+				curPoint = points[index].DataToScreen(transform);
 
 				diff = curPoint - prevPoint;
 				if (Math.Abs(diff.X) > threshold || Math.Abs(diff.Y) > threshold) {

@@ -54,24 +54,24 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 		/// the output width.
 		/// </summary>
 		private List<Point> FiltrarPontos(List<Point> pontos, double threshold) {
-			var playlist = new List<Point>();
+			var filtered = new List<Point>();
 
 			var transform = GetTransform();
 
 			Point prevPoint = pontos[0].DataToScreen(transform);
 
-			playlist.Add(prevPoint);
+			filtered.Add(prevPoint);
 
 			for (int i = 1; i < pontos.Count; i++) {
 				Point curPoint = pontos[i].DataToScreen(transform);
 				Vector diff = curPoint - prevPoint;
 				if (Math.Abs(diff.X) > threshold || Math.Abs(diff.Y) > threshold) {
-					playlist.Add(curPoint);
+					filtered.Add(curPoint);
 					prevPoint = curPoint;
 				}
 			}
 
-			return playlist;
+			return filtered;
 		}
 		protected override void OnRenderCore(DrawingContext dc, RenderState state) {
 			if (DataSource == null) return;

@@ -267,9 +267,9 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
     private MultiBinding CreateEstatValueMultiBinding(EstatisticaViewModel est, object canalVm, string valueBindingPath = "Value")
     {
       var result = new MultiBinding();
-      var estatisticaBinding = new Binding() { Source = canalVm };
+      var canalBinding = new Binding() { Source = canalVm };
       var valueBinding = new Binding(valueBindingPath) { Source = est };
-      result.Bindings.Add(estatisticaBinding);
+      result.Bindings.Add(canalBinding);
       result.Bindings.Add(valueBinding);
       result.Converter = EstatisticaValueConverter;
       return result;

@@ -178,13 +178,13 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 
 		private static void PlotterElementsSourceCollectionChangedHelper(ChartPlotter chart, System.Collections.IEnumerable newItems, System.Collections.IEnumerable oldItems)
 		{
-			IDictionary<object, IPlotterElement> plotterElementsToObject;
+			IDictionary<object, IPlotterElement> objectToPlotterElement;
 
-			if (!ObjectToPlotterElementMapper.TryGetValue(chart, out plotterElementsToObject))
+			if (!ObjectToPlotterElementMapper.TryGetValue(chart, out objectToPlotterElement))
 			{
-				plotterElementsToObject = new Dictionary<object, IPlotterElement>();
+				objectToPlotterElement = new Dictionary<object, IPlotterElement>();
 
-				ObjectToPlotterElementMapper.Add(chart, plotterElementsToObject);
+				ObjectToPlotterElementMapper.Add(chart, objectToPlotterElement);
 			}
 
 			if (oldItems != null)
@@ -194,12 +194,12 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 					// An item that never got an element, for example when the factory was null or
 					// returned null, has nothing to remove.
 					IPlotterElement element;
-					if (!plotterElementsToObject.TryGetValue(item, out element))
+					if (!objectToPlotterElement.TryGetValue(item, out element))
 					{
 						continue;
 					}
 					RemovePlotterElement(chart, element);
-					plotterElementsToObject.Remove(item);
+					objectToPlotterElement.Remove(item);
 				}
 			}
 
@@ -212,14 +212,14 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 					// source holds twice, keeps its one element.
 					var elementFactory = GetPlotterElementFactory(chart);
 					
-					if (elementFactory != null && !plotterElementsToObject.ContainsKey(item))
+					if (elementFactory != null && !objectToPlotterElement.ContainsKey(item))
 					{
 						var element = elementFactory.CreatePlotterElement(chart, item);
 
 						if (element != null)
 						{
 							element.AddToPlotter(chart);
-							plotterElementsToObject.Add(item, element);
+							objectToPlotterElement.Add(item, element);
 						}
 					}
 				}

@@ -310,7 +310,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 
 			// Keeps the raw Y values of the last level+1 points, because _points is overwritten in
 			// place and the value leaving the window must be the unsmoothed one.
-			var oldx = new double[b];
+			var oldYs = new double[b];
 
 			double sum = 0;
 
@@ -321,7 +321,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 
 				if (i < b)
 				{
-					oldx[i] = oldy;
+					oldYs[i] = oldy;
 				}
 			}
 
@@ -335,17 +335,17 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
 			{
 				var p1 = _points[i];
 				var p2 = _points[i + a];
-				var px = oldx[0];
+				var px = oldYs[0];
 				var p0 = _points[i - 1];
 
 				var pj = 0;
 
 				for (; pj < b - 1; pj++)
 				{
-					oldx[pj] = oldx[pj + 1];
+					oldYs[pj] = oldYs[pj + 1];
 				}
 
-				oldx[pj] = p1.Y;
+				oldYs[pj] = p1.Y;
 
 				p1.Y = p0.Y + (p2.Y - px) / d;
 				_points[i] = p1;
