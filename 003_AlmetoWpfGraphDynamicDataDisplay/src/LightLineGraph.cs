@@ -72,7 +72,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 				_pointsToDraw.RemoveAt(count);
 			}
 
-			while (Filter2(_pointsToDraw)) ;
+			while (RemoveCollinearPoints(_pointsToDraw)) ;
 
 			// Exposes data-space points, not the thinned screen points; the wrapper shares the
 			// reused list, so its contents change on the next update.
@@ -121,7 +121,7 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay {
 		/// collinear in screen space, and returns true if anything was removed. With fewer than
 		/// three points nothing changes.
 		/// </summary>
-		private static bool Filter2(List<Point> points) {
+		private static bool RemoveCollinearPoints(List<Point> points) {
 			int countBefore = points.Count;
 			if (countBefore < 3) {
 				return false;

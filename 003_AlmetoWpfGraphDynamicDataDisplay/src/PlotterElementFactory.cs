@@ -91,81 +91,81 @@ namespace Almeto.Wpf.Graph.DynamicDataDisplay
           // Each generic statistic type is tested separately because a closed generic cannot be
           // cast to another type argument; the order only matters if one of these types derives
           // from another.
-          var min = item as MinEstatisticaViewModel<double>;
+          var doubleMin = item as MinEstatisticaViewModel<double>;
+
+          if (doubleMin != null)
+          {
+            return CreateHorizontalLine(chart, doubleMin);
+          }
+
+          var ushortMin = item as MinEstatisticaViewModel<ushort>;
+
+          if (ushortMin != null)
+          {
+            return CreateHorizontalLine(chart, ushortMin);
+          }
+
+          var byteMin = item as MinEstatisticaViewModel<byte>;
+
+          if (byteMin != null)
+          {
+            return CreateHorizontalLine(chart, byteMin);
+          }
+
+          var min = item as MinEstatisticaViewModel;
 
           if (min != null)
           {
             return CreateHorizontalLine(chart, min);
           }
 
-          var min1 = item as MinEstatisticaViewModel<ushort>;
+          var doubleMax = item as MaxEstatisticaViewModel<double>;
 
-          if (min1 != null)
+          if (doubleMax != null)
           {
-            return CreateHorizontalLine(chart, min1);
+            return CreateHorizontalLine(chart, doubleMax);
           }
 
-          var min2 = item as MinEstatisticaViewModel<byte>;
+          var ushortMax = item as MaxEstatisticaViewModel<ushort>;
 
-          if (min2 != null)
+          if (ushortMax != null)
           {
-            return CreateHorizontalLine(chart, min2);
+            return CreateHorizontalLine(chart, ushortMax);
           }
 
-          var min3 = item as MinEstatisticaViewModel;
+          var byteMax = item as MaxEstatisticaViewModel<byte>;
 
-          if (min3 != null)
+          if (byteMax != null)
           {
-            return CreateHorizontalLine(chart, min3);
+            return CreateHorizontalLine(chart, byteMax);
           }
 
-          var max = item as MaxEstatisticaViewModel<double>;
+          var max = item as MaxEstatisticaViewModel;
 
           if (max != null)
           {
             return CreateHorizontalLine(chart, max);
           }
 
-          var max1 = item as MaxEstatisticaViewModel<ushort>;
+          var doubleRange = item as RangeCountEstatisticaViewModel<double>;
 
-          if (max1 != null)
+          if (doubleRange != null)
           {
-            return CreateHorizontalLine(chart, max1);
+            return CreateHorizontalRange(doubleRange, chart);
           }
 
-          var max2 = item as MaxEstatisticaViewModel<byte>;
+          var ushortRange = item as RangeCountEstatisticaViewModel<ushort>;
 
-          if (max2 != null)
+          if (ushortRange != null)
           {
-            return CreateHorizontalLine(chart, max2);
+            return CreateHorizontalRange(ushortRange, chart);
           }
 
-          var max3 = item as MaxEstatisticaViewModel;
-
-          if (max3 != null)
-          {
-            return CreateHorizontalLine(chart, max3);
-          }
-
-          var range = item as RangeCountEstatisticaViewModel<double>;
+          var range = item as RangeCountEstatisticaViewModel;
 
           if (range != null)
           {
             return CreateHorizontalRange(range, chart);
-          }
-
-          var range1 = item as RangeCountEstatisticaViewModel<ushort>;
-
-          if (range1 != null)
-          {
-            return CreateHorizontalRange(range1, chart);
-          }
-
-          var range2 = item as RangeCountEstatisticaViewModel;
-
-          if (range2 != null)
-          {
-            return CreateHorizontalRange(range2, chart);
           }
         }
 
