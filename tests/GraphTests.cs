@@ -36,7 +36,6 @@ namespace ALMETO.Tests
             }
         }
 
-        // J8
         [Fact]
         public void RecordedChannelKeepsSpanExtremesAndValueAtAnInstant()
         {
@@ -94,7 +93,6 @@ namespace ALMETO.Tests
             Assert.Equal(16.0, dobro.Max);
         }
 
-        // J9
         [Fact]
         public void ConvertedChannelsConvertRawReadingsOnRead()
         {
@@ -164,7 +162,6 @@ namespace ALMETO.Tests
             Assert.Throws<KeyNotFoundException>(() => canal.Target = SensorTarget.Pressao);
         }
 
-        // J10
         [Fact]
         public void PlainSensorConfigsConvertRawReadings()
         {
@@ -229,7 +226,6 @@ namespace ALMETO.Tests
             Assert.Equal(26, tabela.Convert(1.8), 9);
         }
 
-        // J11
         [Fact]
         public void StatisticsFollowTheirChannel()
         {
@@ -319,7 +315,6 @@ namespace ALMETO.Tests
             Assert.Equal(new ValueRange(double.NegativeInfinity, 5), faixa.Value);
         }
 
-        // J12
         private class Logger : DataloggerBase
         {
             public Logger() : base("teste") { }
@@ -354,7 +349,6 @@ namespace ALMETO.Tests
             Assert.Equal(3, logger.MaxInst);
         }
 
-        // J13
         [Fact]
         public void GearIsTheTableRatioNearestEngineToWheelSpeed()
         {
@@ -377,14 +371,12 @@ namespace ALMETO.Tests
             Assert.Equal(new[] { 3, 2 }, lidas);
         }
 
-        // J14
         [Fact]
         public void RangeCenterIsItsMidpoint()
         {
             Assert.Equal(15m, new Range(10, 20).Center());
         }
 
-        // J16
         [Fact]
         public void SecondsAndTimeSpansConvertBothWays()
         {
