@@ -90,16 +90,16 @@ namespace Almeto.Wpf.Graph
 
 
 
-            double y0 = first.Instante;
-            double y1 = ((IConvertible)first.Valor).ToDouble(CultureInfo.CurrentCulture);
-            double x0 = second.Instante;
-            double x1 = ((IConvertible)second.Valor).ToDouble(CultureInfo.CurrentCulture);
+            double x0 = first.Instante;
+            double y0 = ((IConvertible)first.Valor).ToDouble(CultureInfo.CurrentCulture);
+            double x1 = second.Instante;
+            double y1 = ((IConvertible)second.Valor).ToDouble(CultureInfo.CurrentCulture);
             
 
             // Straight-line interpolation between the two samples: between (1, 10) and (2, 20),
             // instante 1.5 gives 15. The result is then converted back to TRaw, so integral raw
             // types round.
-            var value = Interpolator.Linear(y0, y1, x0, x1, instante);
+            var value = Interpolator.Linear(x0, y0, x1, y1, instante);
 
             return (TRaw)((IConvertible)value).ToType(typeof(TRaw), CultureInfo.CurrentCulture);
         }
