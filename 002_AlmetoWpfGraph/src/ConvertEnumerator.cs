@@ -38,13 +38,13 @@ namespace Almeto.Wpf.Graph
 
         public bool MoveNext()
         {
-            var x = _baseEnumerator.MoveNext();
-            if (x)
+            var moved = _baseEnumerator.MoveNext();
+            if (moved)
             {
                 var raw = _baseEnumerator.Current;
                 Current = new GenericSensorData<TConvert>(raw.Instante, _convert(raw.Valor));
             }
-            return x;
+            return moved;
         }
         public void Reset()
         {

@@ -174,26 +174,26 @@ namespace Almeto.Wpf.Graph
         /// the legend. The position follows the channel's place in the first row that contains its
         /// Target, else it goes at the end.
         /// </summary>
-        private void VerifyAndInsert(CanalViewModel c)
+        private void VerifyAndInsert(CanalViewModel canal)
         {
             int indiceInsercao = -1;
 
-            if (!Columns.All(n => !n.Compare(c)) || !c.IsVisibleInLegend)
+            if (!Columns.All(n => !n.Compare(canal)) || !canal.IsVisibleInLegend)
             {
                 return;
             }
 
-            var column = new LegendColumn(c.CanalModel.Target, c.CanalModel.Nome)
+            var column = new LegendColumn(canal.CanalModel.Target, canal.CanalModel.Nome)
             {
-                SeriesColor = c.SeriesColor,
-                IsVisibleInGraph = c.IsVisibleInGraph,
-                IsVisibleInLegend = c.IsVisibleInLegend,
-                Highlight = c.Highlight
+                SeriesColor = canal.SeriesColor,
+                IsVisibleInGraph = canal.IsVisibleInGraph,
+                IsVisibleInLegend = canal.IsVisibleInLegend,
+                Highlight = canal.Highlight
             };
 
             foreach (var row in Rows)
             {
-                indiceInsercao = CalculateIndex(row, c);
+                indiceInsercao = CalculateIndex(row, canal);
 
                 if (indiceInsercao != -1)
                 {
@@ -218,20 +218,20 @@ namespace Almeto.Wpf.Graph
         /// Position of the channel's Target within the row, less the earlier hidden channels whose
         /// Target already has a column. Returns -1 when the row has no channel with that Target.
         /// </summary>
-        protected virtual int CalculateIndex(DataloggerViewModel d, CanalViewModel c)
+        protected virtual int CalculateIndex(DataloggerViewModel row, CanalViewModel canal)
         {
             int deslocamento = 0;
 
             int i;
-            for (i = 0; i < d.Count && d[i].CanalModel.Target != c.CanalModel.Target; i++)
+            for (i = 0; i < row.Count && row[i].CanalModel.Target != canal.CanalModel.Target; i++)
             {
-                if (!d[i].IsVisibleInLegend && Columns.Any(n => n.Target == d[i].CanalModel.Target))
+                if (!row[i].IsVisibleInLegend && Columns.Any(n => n.Target == row[i].CanalModel.Target))
                 {
                     deslocamento++;
                 }
             }
 
-            if (i == d.Count)
+            if (i == row.Count)
             {
                 return -1;
             }
@@ -310,17 +310,17 @@ namespace Almeto.Wpf.Graph
         /// </summary>
         private void IncreaseOrDecreaseHighlightLevel(LegendColumn column)
         {
-            List<CanalViewModel> columns = (from linha in Rows
-                                            from item in this[linha, column]
-                                            select item).ToList();
+            List<CanalViewModel> canais = (from linha in Rows
+                                           from item in this[linha, column]
+                                           select item).ToList();
 
-            if (columns.Any(n => n.IncreaseHighlightLevelCommand.CanExecute()))
+            if (canais.Any(n => n.IncreaseHighlightLevelCommand.CanExecute()))
             {
-                columns.ForEach(n => n.IncreaseHighlightLevelCommand.Execute());
+                canais.ForEach(n => n.IncreaseHighlightLevelCommand.Execute());
             }
             else
             {
-                columns.ForEach(n => n.DecreaseHighlightLevelCommand.Execute());
+                canais.ForEach(n => n.DecreaseHighlightLevelCommand.Execute());
             }
         }
 
@@ -341,18 +341,18 @@ namespace Almeto.Wpf.Graph
 
         private void ToggleIsVisible(LegendColumn column)
         {
-            List<CanalViewModel> columns = (from linha in Rows
-                                            from item in this[linha, column]
-                                            select item).ToList();
+            List<CanalViewModel> canais = (from linha in Rows
+                                           from item in this[linha, column]
+                                           select item).ToList();
 
             // Toggle shows all when any is hidden, and hides all only when every one is shown.
-            if (columns.Any(n => !n.IsVisibleInGraph))
+            if (canais.Any(n => !n.IsVisibleInGraph))
             {
-                columns.ForEach(n => n.IsVisibleInGraph = true);
+                canais.ForEach(n => n.IsVisibleInGraph = true);
             }
             else
             {
-                columns.ForEach(n => n.IsVisibleInGraph = false);
+                canais.ForEach(n => n.IsVisibleInGraph = false);
             }
         }
 

@@ -56,28 +56,29 @@ namespace Almeto.Wpf.Graph
         }
 
         /// <summary>
-        /// True when arg1 should replace arg0 as the maximum. A null reading or a Valor that is not
-        /// IConvertible always loses, so a null current maximum is replaced by anything comparable.
+        /// True when candidate should replace currentMax as the maximum. A null reading or a Valor
+        /// that is not IConvertible always loses, so a null current maximum is replaced by anything
+        /// comparable.
         /// </summary>
-        public static bool IsGreaterThan(ISensorData arg0, ISensorData arg1)
+        public static bool IsGreaterThan(ISensorData currentMax, ISensorData candidate)
         {
-            if (arg0 == null && arg1 == null)
+            if (currentMax == null && candidate == null)
             {
                 return false;
             }
 
-            if (arg0 != null && arg1 == null)
+            if (currentMax != null && candidate == null)
             {
                 return false;
             }
 
-            if (arg0 == null)
+            if (currentMax == null)
             {
                 return true;
             }
 
-            var left = arg0.Valor as IConvertible;
-            var right = arg1.Valor as IConvertible;
+            var left = currentMax.Valor as IConvertible;
+            var right = candidate.Valor as IConvertible;
 
             // ReSharper disable PossibleNullReferenceException
             if (left == null && right == null)

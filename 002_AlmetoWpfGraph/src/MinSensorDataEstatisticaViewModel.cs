@@ -55,28 +55,29 @@ namespace Almeto.Wpf.Graph
         }
 
         /// <summary>
-        /// True when arg1 should replace arg0 as the minimum. A null reading or a non-IConvertible
-        /// Valor always loses, so a null current minimum is replaced by anything comparable.
+        /// True when candidate should replace currentMin as the minimum. A null reading or a
+        /// non-IConvertible Valor always loses, so a null current minimum is replaced by anything
+        /// comparable.
         /// </summary>
-        public static bool IsLessThan(ISensorData arg0, ISensorData arg1)
+        public static bool IsLessThan(ISensorData currentMin, ISensorData candidate)
         {
-            if (arg0 == null && arg1 == null)
+            if (currentMin == null && candidate == null)
             {
                 return false;
             }
 
-            if (arg0 != null && arg1 == null)
+            if (currentMin != null && candidate == null)
             {
                 return false;
             }
 
-            if (arg0 == null)
+            if (currentMin == null)
             {
                 return true;
             }
 
-            var left = arg0.Valor as IConvertible;
-            var right = arg1.Valor as IConvertible;
+            var left = currentMin.Valor as IConvertible;
+            var right = candidate.Valor as IConvertible;
 
             // ReSharper disable PossibleNullReferenceException
             if (left == null && right == null)

@@ -16,7 +16,7 @@ namespace Almeto.Wpf.Graph
         /// Runs before serialization; it does nothing, so every field is written as it stands.
         /// </summary>
         [OnSerializing]
-        void OnSerialized(StreamingContext context)
+        void OnSerializing(StreamingContext context)
         {
 
         }

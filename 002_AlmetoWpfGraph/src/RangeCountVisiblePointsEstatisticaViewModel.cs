@@ -60,7 +60,7 @@ namespace Almeto.Wpf.Graph
             var rangesCount = Ranges.Count;
             // One more bucket than boundaries: bucket i holds values up to Ranges[i], and the last
             // bucket holds values above every boundary.
-            var array = new int[rangesCount + 1];
+            var counts = new int[rangesCount + 1];
 
             int currentRangeIndex = 0;
             int maxIndex = 0;//index em ranges que corresponde ao count mais alto
@@ -76,18 +76,18 @@ namespace Almeto.Wpf.Graph
                 {
                 }
 
-                array[currentRangeIndex]++;
+                counts[currentRangeIndex]++;
                 // The scan restarts for each value, so the points do not need to be sorted.
                 currentRangeIndex = 0;
             }
 
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < counts.Length; i++)
             {
                 // A strict comparison means that on a tie the lowest bucket wins; with no points
                 // at all, bucket 0 is kept.
-                if (array[i] > maxCount)
+                if (counts[i] > maxCount)
                 {
-                    maxCount = array[i];
+                    maxCount = counts[i];
                     maxIndex = i;
                 }
             }

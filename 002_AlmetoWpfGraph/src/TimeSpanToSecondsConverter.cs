@@ -13,8 +13,8 @@ namespace Almeto.Wpf.Graph
         {
             try
             {
-                var seconds = (TimeSpan)value;
-                return TimeSpanToSeconds(seconds, culture, targetType);
+                var timeSpan = (TimeSpan)value;
+                return TimeSpanToSeconds(timeSpan, culture, targetType);
             }
             catch (InvalidCastException)
             {
