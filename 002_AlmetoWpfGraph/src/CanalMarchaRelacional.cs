@@ -226,9 +226,7 @@ namespace Almeto.Wpf.Graph
 
         public bool MoveNext()
         {
-            var result = this._canalRotacaoEnumerator.MoveNext();
-
-            return result;
+            return this._canalRotacaoEnumerator.MoveNext();
         }
 
         public void Reset()

@@ -24,9 +24,7 @@ namespace Almeto.Wpf.Graph
                 }
 
                 // Only X carries the instant; Y is always 0.
-                var point = new Point(seconds, 0d);
-
-                return point;
+                return new Point(seconds, 0d);
             }
             catch (InvalidCastException)
             {
@@ -47,8 +45,7 @@ namespace Almeto.Wpf.Graph
                 Point point = (Point)value;
 
                 // Throws OverflowException for X beyond the TimeSpan range, which is caught below.
-                TimeSpan timeSpan = TimeSpan.FromSeconds(point.X);
-                return timeSpan;
+                return TimeSpan.FromSeconds(point.X);
             }
             catch (InvalidCastException)
             {

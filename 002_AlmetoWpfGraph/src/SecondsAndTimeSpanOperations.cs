@@ -14,8 +14,7 @@ namespace Almeto.Wpf.Graph
         public TimeSpan SecondsToTimeSpan(IConvertible value, IFormatProvider format)
         {
             double timeSpanSeconds = value.ToDouble(format);
-            TimeSpan span = TimeSpan.FromSeconds(timeSpanSeconds);
-            return span;
+            return TimeSpan.FromSeconds(timeSpanSeconds);
         }
 
         public object TimeSpanToSeconds(TimeSpan value, IFormatProvider format, Type targetType)
@@ -23,9 +22,7 @@ namespace Almeto.Wpf.Graph
             double seconds = value.TotalSeconds;
             // Converts the total seconds to the binding's target type with the given culture. An
             // integral target type rounds the fractional seconds.
-            var retu = Convert.ChangeType(seconds, targetType, format);
-            
-            return retu;
+            return Convert.ChangeType(seconds, targetType, format);
         }
 
     }
