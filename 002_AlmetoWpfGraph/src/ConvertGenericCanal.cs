@@ -147,7 +147,7 @@ namespace Almeto.Wpf.Graph
         {
             // A sample is converted on every lookup instead of being cached, so a config change
             // takes effect right away.
-            return ConvertValor((TRaw)GetRawValue(instante));
+            return ConvertValor(GetGenericRawValue(instante));
         }
 
         #endregion
