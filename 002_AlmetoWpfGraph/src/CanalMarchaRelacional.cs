@@ -23,12 +23,12 @@ namespace Almeto.Wpf.Graph
 
         private IGenericCanal<Double> _canalVelocidade;
 
-        private double _diametroRodaLivre = 60;
-
         /// <summary>
         /// Default wheel diameter. CalculateMarcha treats it as centimetres, because speed is
         /// scaled from km/h to cm/h.
         /// </summary>
+        private double _diametroRodaLivre = 60;
+
         public CanalMarchaRelacional()
         {
             this._propertyNotifier = new PropertyNotifier(this.RaisePropC);
